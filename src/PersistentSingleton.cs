@@ -1,0 +1,40 @@
+using UnityEngine;
+ 
+public class PersistentSingleton<T> : MonoBehaviour where T : Component
+{
+    static T _instance;
+    public static T Instance
+    {
+         
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = FindObjectOfType<T>();
+                if (_instance == null)
+                {
+                    GameObject gameObject = new GameObject();
+                    gameObject.hideFlags = HideFlags.HideAndDontSave;
+                     
+                    _instance = gameObject.AddComponent<T>();
+                     
+                }
+            }
+            return _instance;
+        }
+    }
+
+    public virtual void Awake()
+    {
+        DontDestroyOnLoad(gameObject);
+         
+        if (_instance == null)
+        {
+            _instance = this as T;
+        }
+        else
+        {
+            Destroy(gameObject);
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using UnityEngine;
+using DG.Tweening;
+
+/// <summary>
+/// The class name differs from the file name.
+/// </summary>
+public class TGCharacter : MonoBehaviour
+{
+    public Transform dropStencilPrefab;
+	public Material dropMat;
+	public Material defaultSpriteMat;
+
+	// Use this for initialization
+	void Start () {
+
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+	
+
+	public void DropIntoWater()
+	{
+	}
+}

@@ -1,0 +1,27 @@
+using UnityEngine;
+
+public class TGCoin : MonoBehaviour {
+
+    public IsoObject followIso;
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+        if (TGGameController.GetInstance().isGaming)
+        {
+            Vector3 p = transform.position;
+            float d = Mathf.Abs(followIso.Position.x - TGGameController.GetInstance().player.targetPos.x) + Mathf.Abs(followIso.Position.y - TGGameController.GetInstance().player.targetPos.y);
+            if (d < 1)
+            {
+                ROHelper.PlayClipAtPoint(TGGameController.GetInstance().cam.coinClip, transform.position, 1f);
+                TGGameController.GetInstance().GetCoinAtPos(transform.position);
+                Destroy(gameObject);
+            }
+        }
+
+        transform.GetComponent<SpriteRenderer>().sortingOrder = followIso.Depth + 1;
+    }
+}
