@@ -298,7 +298,7 @@ public class TGGameController : MonoBehaviour
     /// </summary>
     public void PlayerMoveTo(Vector3 pos)
     {
-        Tile t = map.FindTileAt(pos); 
+        TGTile t = map.FindTileAt(pos); 
 
         if (!player.canMove)
         {
@@ -780,7 +780,7 @@ public class TGGameController : MonoBehaviour
                 }
             }
 
-
+            UpdateDroping();
         }
 
         // The bar blinks red below 30% while the player is alive. The 0.0004 threshold treats a
@@ -1042,7 +1042,7 @@ public class TGGameController : MonoBehaviour
         for (int i = 0; i < miscsCount; i++)
         {
             Transform child = miscTiles.GetChild(i);
-            if (child.GetComponent<IsoObject>() != null && child.GetComponent<Tile>() != null)
+            if (child.GetComponent<IsoObject>() != null && child.GetComponent<TGTile>() != null)
             {
                 IsoObject iso = child.GetComponent<IsoObject>();
                 if (iso.transform.position.y < (viewBounds.min.y - 8))

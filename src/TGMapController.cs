@@ -289,14 +289,14 @@ public class TGMapController : MonoBehaviour {
     /// origin.
     /// </summary>
     public Vector2 PickAVLocationToGenerateEnemy(float mahatonDistanceMin, int max) {
-        List<Tile> tileList = GetAllCanReachTilesFromMap();
+        List<TGTile> tileList = GetAllCanReachTilesFromMap();
         IsoObject playerIso = game.player.isoObject;
 
-        tileList.Shuffle();
+        MethodLibrary.Shuffle(tileList);
 
-        Tile selectedTile = null;
+        TGTile selectedTile = null;
 
-        foreach (Tile tile in tileList) {
+        foreach (TGTile tile in tileList) {
             IsoObject tileIso = tile.GetComponent<IsoObject>();
 
             foreach (TGMonster monster in TGGameController.GetInstance().monsters) {
@@ -493,7 +493,7 @@ public class TGMapController : MonoBehaviour {
         for (int i = 0; i < total; i++) {
             Transform tile = this.transform.GetChild(i);
 
-            if (tile.GetComponent<IsoObject>() != null && tile.GetComponent<Tile>() != null) {
+            if (tile.GetComponent<IsoObject>() != null && tile.GetComponent<TGTile>() != null) {
                 IsoObject isoObj = tile.GetComponent<IsoObject>();
                 if (y == (int)isoObj.Position.y){
                     entries.Add((int)isoObj.Position.x);
@@ -504,19 +504,19 @@ public class TGMapController : MonoBehaviour {
         return entries;
     }
 
-    public Tile FindTileAt(Vector2 pos){
+    public TGTile FindTileAt(Vector2 pos){
         int total = this.transform.childCount;
 
         for (int i = 0; i < total; i++)
         {
             Transform tile = this.transform.GetChild(i);
 
-            if (tile.GetComponent<IsoObject>() != null && tile.GetComponent<Tile>() != null)
+            if (tile.GetComponent<IsoObject>() != null && tile.GetComponent<TGTile>() != null)
             {
                 IsoObject isoObj = tile.GetComponent<IsoObject>();
                 if (((int)pos.x == (int)isoObj.Position.x) && (((int)pos.y == (int)isoObj.Position.y)))
                 {
-                    return isoObj.GetComponent<Tile>();
+                    return isoObj.GetComponent<TGTile>();
                 }
             }
         }
@@ -524,18 +524,18 @@ public class TGMapController : MonoBehaviour {
         return null;
     }
 
-    public List<Tile> GetAllCanReachTilesFromMap(){
-        List<Tile> result = new List<Tile>();
+    public List<TGTile> GetAllCanReachTilesFromMap(){
+        List<TGTile> result = new List<TGTile>();
 
         int total = this.transform.childCount;
 
         for (int i = 0; i < total; i++) {            
             Transform tile = this.transform.GetChild(i);
 
-            if (tile.GetComponent<IsoObject>() != null && tile.GetComponent<Tile>() != null) {
+            if (tile.GetComponent<IsoObject>() != null && tile.GetComponent<TGTile>() != null) {
                 IsoObject isoObj = tile.GetComponent<IsoObject>();
                 if (TGUtility.CanPlayerMoveTo(game.player.isoObject.Position, isoObj.Position)){
-                    result.Add(isoObj.GetComponent<Tile>());
+                    result.Add(isoObj.GetComponent<TGTile>());
                 }
             }
         }
@@ -558,7 +558,7 @@ public class TGMapController : MonoBehaviour {
         for (int i = 0; i < total; i++) {
             Transform tile = this.transform.GetChild(i);
 
-            if (tile.GetComponent<IsoObject>() != null && tile.GetComponent<Tile>() != null) {
+            if (tile.GetComponent<IsoObject>() != null && tile.GetComponent<TGTile>() != null) {
                 IsoObject isoObj = tile.GetComponent<IsoObject>();
 
                 // can't reach anymore & y < camera.ymin - 8
@@ -612,8 +612,8 @@ public class TGMapController : MonoBehaviour {
         for (int i = 0; i < total; i++) {
             Transform iso = backgroundTransform.GetChild(i);
 
-            // Only background children that also carry a Tile are considered here.
-            if (iso.GetComponent<IsoObject>() != null && iso.GetComponent<Tile>() != null) {
+            // Only background children that also carry a TGTile are considered here.
+            if (iso.GetComponent<IsoObject>() != null && iso.GetComponent<TGTile>() != null) {
                 IsoObject isoObj = iso.GetComponent<IsoObject>();
 
                 if (isoObj.transform.position.y < viewBounds.min.y - 8) {
@@ -662,7 +662,7 @@ public class TGMapController : MonoBehaviour {
     /// Resets every cell except the start for a new search: h is the Manhattan distance to the
     /// target, g starts at int.MaxValue so any real path cost is lower.
     /// </summary>
-    void SetManhattenDist(Map _map, Address start, Address target)
+    void SetManhattenDist(TGMapModel _map, Address start, Address target)
     {
         for (int i = 0; i < _map.size_X; i++)
         {
@@ -684,7 +684,7 @@ public class TGMapController : MonoBehaviour {
     }
 
     public Stack<Cell> FindPathInCellMap(Cell[,] cellMap, Cell startRelative, Cell endRelative){
-        Map map = new Map(cellMap.GetLength(0), cellMap.GetLength(1));
+        TGMapModel map = new TGMapModel(cellMap.GetLength(0), cellMap.GetLength(1));
         map.cellsOnMap = cellMap;
 
         Heap<Cell> _openHeap = new Heap<Cell>();

@@ -79,7 +79,7 @@ public class TGMonster : MonoBehaviour {
 				MethodLibrary.Shuffle(tPoses);
 				//choose one blank to move
 				foreach (Vector2 xx in tPoses) {
-					TileObject to = TGGameController.GetInstance().map.FindTileAt(xx);
+					TGTile to = TGGameController.GetInstance().map.FindTileAt(xx);
 					// Skips spots with no tile.
 					if(to){
 						if(!IsWorldMapHasMonsterInBlockPos(xx)){

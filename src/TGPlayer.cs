@@ -249,7 +249,7 @@ public class TGPlayer : MonoBehaviour
 		// empty list tf stays null and the next access throws.
 		if(TGGameController.GetInstance().map.FindTileAt(lastPos)==null)
 		{
-			List<Tile> tiles=TGGameController.GetInstance().map.GetAllCanReachTilesFromMap();
+			List<TGTile> tiles=TGGameController.GetInstance().map.GetAllCanReachTilesFromMap();
 			
 			float disx=int.MaxValue;
 			Transform tf=null;
