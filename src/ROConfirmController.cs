@@ -13,24 +13,13 @@ public class ROConfirmController : MonoBehaviour
     public Button cancelButton;
 
     private Action<bool> callback;
-    private bool isClosed;
 
     public void PopConfirmWindow(string title, string content, bool canCancel, Action<bool> callback, int layerOrder, bool animated)
     {
-        if (titleText != null)
-        {
-            titleText.text = title;
-        }
-        if (contentText != null)
-        {
-            contentText.text = content;
-        }
-        if (cancelButton != null)
-        {
-            cancelButton.gameObject.SetActive(canCancel);
-        }
+        titleText.text = title;
+        contentText.text = content;
+        cancelButton.gameObject.SetActive(canCancel);
         this.callback = callback;
-        isClosed = false;
 
         if (animated)
         {
@@ -54,17 +43,10 @@ public class ROConfirmController : MonoBehaviour
     }
 
     /// <summary>
-    /// Removes the window and its dimming layer, then calls back. A second tap before the window
-    /// is gone does nothing.
+    /// Removes the window and its dimming layer, then calls back.
     /// </summary>
     void Close(bool confirmed)
     {
-        if (isClosed)
-        {
-            return;
-        }
-        isClosed = true;
-
         ROWindowsHelper.getInstance().DismissMenuAndLayBlackLayerNoAnimation(transform, true);
 
         if (callback != null)

@@ -40,10 +40,6 @@ public static class ROHelper
     /// </summary>
     public static void PlayClipAtPoint(this AudioClip clip, Vector3 pos, float volume)
     {
-        if (clip == null)
-        {
-            return;
-        }
         AudioSource.PlayClipAtPoint(clip, pos, volume);
     }
 

@@ -19,11 +19,6 @@ public class TGTut : MonoBehaviour
         EndAnimate();
 
         playingSeq = DOTween.Sequence();
-        if (hand == null)
-        {
-            return;
-        }
-
         // The hand moves down a little, presses, and moves back.
         playingSeq.Append(hand.DOLocalMoveY(handOriginalPos.y - 30f, 0.4f).SetEase(Ease.OutSine));
         playingSeq.Append(hand.DOScale(handOriginalScale * 0.85f, 0.15f));
@@ -38,11 +33,6 @@ public class TGTut : MonoBehaviour
         if (playingSeq != null)
         {
             playingSeq.Kill(false);
-        }
-
-        if (hand == null)
-        {
-            return;
         }
 
         // The first call records where the hand rests; later calls put it back there.

@@ -511,7 +511,7 @@ namespace UnityEngine
                 bool engineOwn = t.Namespace == "UnityEngine" || t.Namespace == "UnityEngine.UI";
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    bool serialized = (f.IsPublic && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField), false);
+                    bool serialized = (f.IsPublic && !f.IsDefined(typeof(NonSerializedAttribute), false)) || f.IsDefined(typeof(SerializeField), false);
                     if (!f.IsInitOnly && (engineOwn || serialized))
                     {
                         f.SetValue(target, CopyValue(f.GetValue(source), map));
@@ -553,7 +553,7 @@ namespace UnityEngine
                 }
                 return copy;
             }
-            if (type.IsSerializable)
+            if (type.IsDefined(typeof(SerializableAttribute), false))
             {
                 object copy = Activator.CreateInstance(type, true);
                 CopyFields(value, copy, map);
