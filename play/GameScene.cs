@@ -230,6 +230,7 @@ public static class GameScene
         TGShopLayer shopLayer = shop.GetComponent<TGShopLayer>();
         GameObject scroll = Ui("Scroll", shop.transform, typeof(ScrollRect), typeof(ScrollRectSnap));
         scroll.GetComponent<ScrollRect>().content = (RectTransform)Ui("Content", scroll.transform).transform;
+        scroll.GetComponent<ScrollRect>().elasticity = 0.5f;
         ScrollRectSnap snap = scroll.GetComponent<ScrollRectSnap>();
         snap.scroll = scroll.GetComponent<ScrollRect>();
         shopLayer.rect = snap;

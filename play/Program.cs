@@ -1,7 +1,8 @@
 // The start program: the host's part of Unity. It builds the scene "game", runs frames at 60 a
 // second of game time and reads typed commands, one a line, from standard input:
 //   wait SECONDS                 runs that much game time
-//   tap Component.Method [int]   calls that public method on the active (newest) instance, as a button does
+//   tap Component.Method [int]   calls that public method on the active (newest) instance, as a button
+//                                does, within a frame
 //   show                         prints what a player would see
 using System;
 using System.Collections.Generic;
@@ -41,6 +42,7 @@ public static class Program
                 else if (words[0] == "tap" && words.Length >= 2)
                 {
                     Tap(words[1], words.Length > 2 ? (int?)int.Parse(words[2]) : null);
+                    EngineHost.Step(1f / 60);
                 }
                 else if (words[0] == "show")
                 {
@@ -105,11 +107,16 @@ public static class Program
         o.Add("open: " + string.Join(", ", open));
         if (game.homeLayer.gameObject.activeSelf)
         {
-            o.Add("home: " + game.homeScoreHintText.text + " " + game.homeScoreText.text
+            Transform logo = game.homeLayer.Find("logoscene");
+            o.Add("home: " + (logo.childCount > 1 ? logo.GetChild(1).name.Replace("(Clone)", "") + ", " : "") + game.homeScoreHintText.text + " " + game.homeScoreText.text
                 + (game.homeTopText.gameObject.activeSelf ? ", " + game.homeTopText.text : "")
                 + (game.scoreNewLabel.gameObject.activeSelf ? ", NEW" : "")
                 + (game.getCoinsButton.gameObject.activeSelf ? ", button '" + game.getCoinsButton.transform.Find("Text").GetComponent<Text>().text + "'" : "")
                 + (game.recordFileButton.gameObject.activeSelf ? ", record file button" : ""));
+        }
+        if (game.aboutusLayer.gameObject.activeSelf)
+        {
+            o.Add("about us: Facebook, Twitter" + (game.weiboButton.gameObject.activeSelf ? ", Weibo" : ""));
         }
         if (game.replayMenu.gameObject.activeSelf)
         {
@@ -141,7 +148,7 @@ public static class Program
             {
                 o.Add("window loading: '" + go.GetComponentInChildren<Text>().text + "'");
             }
-            else if (go.name.StartsWith("countDown") && go.activeInHierarchy)
+            else if (go.name == "countDown(Clone)" && go.activeInHierarchy)
             {
                 o.Add("countdown: " + go.GetComponent<Text>().text);
             }
@@ -150,6 +157,7 @@ public static class Program
             + game.homeLayer.Find("coinsPanel/Text").GetComponent<Text>().text
             + string.Format(CultureInfo.InvariantCulture, ", energy {0:0}%", game.hpSlider.value * 100)
             + (game.isOnFeverMode ? ", FEVER" : "") + (game.isGaming ? ", running" : ""));
+        o.Add(string.Format(CultureInfo.InvariantCulture, "sound volume {0}, music volume {1}", AudioListener.volume, game.musicSource.volume));
 
         TGPlayer player = game.player;
         Vector3 at = TGUtility.IntlizeVector(player.targetPos);
