@@ -71,6 +71,11 @@ public static class Program
             Console.WriteLine("no such component: " + target);
             return;
         }
+        if (TGGameController.GetInstance().blackLayer.gameObject.activeInHierarchy)
+        {
+            Console.WriteLine("nothing can be tapped while the opening fade covers the screen");
+            return;
+        }
         Component instance = EngineHost.LiveObjects().Where(go => go.activeInHierarchy)
             .Select(go => go.GetComponent(type)).LastOrDefault(c => c != null);
         MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
@@ -154,7 +159,7 @@ public static class Program
             }
         }
         o.Add("score " + game.scoreText.text + ", " + game.gameUITopScoreText.text + ", coins "
-            + game.homeLayer.Find("coinsPanel/Text").GetComponent<Text>().text
+            + (game.homeLayer.gameObject.activeSelf ? game.homeLayer : game.inGameUILayer).Find("coinsPanel/Text").GetComponent<Text>().text
             + string.Format(CultureInfo.InvariantCulture, ", energy {0:0}%", game.hpSlider.value * 100)
             + (game.isOnFeverMode ? ", FEVER" : "") + (game.isGaming ? ", running" : ""));
         o.Add(string.Format(CultureInfo.InvariantCulture, "sound volume {0}, music volume {1}", AudioListener.volume, game.musicSource.volume));

@@ -54,7 +54,8 @@ public class NotificationCenter
 
     /// <summary>
     /// Calls the method called name (public or private) on each live observer of name, in the
-    /// order they registered. Destroyed observers are dropped. A method without parameters is
+    /// order they registered. Destroyed observers are dropped, and observers on inactive objects
+    /// are passed over, as Unity's SendMessage passes them over. A method without parameters is
     /// called with none; a method with one gets a Notification (sender, name, data).
     /// </summary>
     public void PostNotification(Component sender, string name, Hashtable data)
@@ -67,7 +68,7 @@ public class NotificationCenter
         // A copy, so observers may register or be destroyed while the post runs.
         foreach (Component observer in list.ToArray())
         {
-            if (observer != null) Deliver(observer, note);
+            if (observer != null && observer.gameObject.activeInHierarchy) Deliver(observer, note);
         }
     }
 
