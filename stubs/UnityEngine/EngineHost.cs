@@ -84,7 +84,6 @@ namespace UnityEngine
             Time.unscaledDeltaTime = dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
-            Time.unscaledTime += dt;
 
             List<MonoBehaviour> live = new List<MonoBehaviour>();
             foreach (GameObject go in objects.ToArray())
@@ -155,7 +154,7 @@ namespace UnityEngine
             CurrentScene = null;
             PlayerPrefs.values.Clear();
             Time.timeScale = 1;
-            Time.time = Time.unscaledTime = Time.deltaTime = Time.unscaledDeltaTime = 0;
+            Time.time = Time.deltaTime = Time.unscaledDeltaTime = 0;
             Time.frameCount = 0;
             AudioListener.volume = 1;
             Application.targetFrameRate = -1;
@@ -568,7 +567,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
         public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1;
     }
@@ -576,7 +574,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { EngineHost.Log(message + string.Empty, false); }
-        public static void LogWarning(object message) { EngineHost.Log("Warning: " + message, false); }
         public static void LogError(object message) { EngineHost.Log("Error: " + message, true); }
         public static void LogException(Exception e) { EngineHost.Log("Exception: " + e, true); }
     }
@@ -591,7 +588,7 @@ namespace UnityEngine
         public static IReadOnlyDictionary<string, int> Saved { get { return values; } }
     }
 
-    public enum SystemLanguage { Chinese, ChineseSimplified, ChineseTraditional, English, Unknown }
+    public enum SystemLanguage { Chinese, ChineseSimplified, ChineseTraditional, English }
 
     public static class Application
     {

@@ -25,7 +25,6 @@ namespace UnityEngine.UI
     {
         public string text = string.Empty;
         public int fontSize = 40;
-        public Font font;
 
         /// <summary>An estimate from the text's length: half the font size a character.</summary>
         public float preferredWidth { get { return text.Length * fontSize * 0.5f; } }
