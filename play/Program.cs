@@ -22,6 +22,7 @@ public static class Program
             UnityEngine.Random.InitState(int.Parse(args[seedAt + 1]));
         }
         EngineHost.LogSink = line => Console.WriteLine("  " + line);
+        PlayerPrefs.KeepIn("saved-progress.txt");
         GameScene.Start();
 
         string command;

@@ -6,6 +6,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -153,6 +154,7 @@ namespace UnityEngine
             pendingScene = null;
             CurrentScene = null;
             PlayerPrefs.values.Clear();
+            PlayerPrefs.file = null;
             Time.timeScale = 1;
             Time.time = Time.deltaTime = Time.unscaledDeltaTime = 0;
             Time.frameCount = 0;
@@ -578,14 +580,40 @@ namespace UnityEngine
         public static void LogException(Exception e) { EngineHost.Log("Exception: " + e, true); }
     }
 
-    /// <summary>Saved settings, kept in memory for the life of the process.</summary>
+    /// <summary>Saved settings, kept in memory, and in the host's file (one KEY=value a line) once it names one.</summary>
     public static class PlayerPrefs
     {
         internal static readonly SortedDictionary<string, int> values = new SortedDictionary<string, int>();
+        internal static string file;
 
         public static int GetInt(string key, int defaultValue = 0) { return values.TryGetValue(key, out int v) ? v : defaultValue; }
-        public static void SetInt(string key, int value) { values[key] = value; }
         public static IReadOnlyDictionary<string, int> Saved { get { return values; } }
+
+        public static void SetInt(string key, int value)
+        {
+            values[key] = value;
+            if (file != null)
+            {
+                System.IO.File.WriteAllLines(file, values.Select(kv => kv.Key + "=" + kv.Value));
+            }
+        }
+
+        /// <summary>The host's part: reads the values a former launch left in that file and keeps writing there.</summary>
+        public static void KeepIn(string path)
+        {
+            file = path;
+            if (System.IO.File.Exists(path))
+            {
+                foreach (string line in System.IO.File.ReadAllLines(path))
+                {
+                    int at = line.LastIndexOf('=');
+                    if (at > 0 && int.TryParse(line.Substring(at + 1), out int v))
+                    {
+                        values[line.Substring(0, at)] = v;
+                    }
+                }
+            }
+        }
     }
 
     public enum SystemLanguage { Chinese, ChineseSimplified, ChineseTraditional, English }
