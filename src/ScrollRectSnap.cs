@@ -71,9 +71,9 @@ public class ScrollRectSnap : MonoBehaviour
 	//all children differently
 	public void UpdateChildren()
 	{
-		// The highlight follows the live content position, so it changes mid-drag, not just after
-		// a snap.
-		tarIndex = FindNearest(scroll.content.transform.localPosition.x, points);
+		// While dragging, the highlight follows the live content position, so it changes mid-drag,
+		// not just after a snap; a button move keeps its chosen index.
+		if (!isMovingByButton) tarIndex = FindNearest(scroll.content.transform.localPosition.x, points);
 		
 		int count = scroll.content.childCount;
 		for(int i = 0; i < count; i++)

@@ -59,6 +59,12 @@ public class ShopAndStoreTests
         OpenShop();
         Assert.Equal(6, content.childCount);
         Assert.Equal("Wolf", Shop.titleText.text);
+        Play.Tap("TGShopLayer.NextButtonTapped");
+        Play.Wait(0.05f);
+        Assert.Equal("Bear", Shop.titleText.text);
+        Play.Tap("TGShopLayer.NextButtonTapped");
+        Play.Wait(0.5f);
+        Assert.Equal(3, game.shopScrollRect.tarIndex);
         Assert.Empty(EngineHost.Errors);
     }
 
