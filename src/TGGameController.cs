@@ -1228,7 +1228,7 @@ public class TGGameController : MonoBehaviour
         player.body.GetComponent<SpriteRenderer>().DOFade(1, 0.2f);
         // Waits on the tween so jumpClip plays and input is enabled only after the player has
         // landed.
-        yield return DOTween.To(() => { return player.isoObject.Position; }, x => player.isoObject.Position = x, playerPos, 0.6f).SetEase(Ease.OutSine);
+        yield return DOTween.To(() => { return player.isoObject.Position; }, x => player.isoObject.Position = x, playerPos, 0.6f).SetEase(Ease.OutSine).WaitForCompletion();
 
         GetInstance().cam.jumpClip.PlayClipAtPoint(transform.position, 1);
         player.canMove = true;

@@ -178,7 +178,7 @@ public class TGMonster : MonoBehaviour {
 		isoObject = this.GetComponent<IsoObject>();
 		overPos.z += 20.0f;
 		isoObject.Position = overPos;
-		yield return DOTween.To(()=> isoObject.Position, x=> isoObject.Position = x, pos, 0.2f).SetEase(Ease.OutBounce);
+		yield return DOTween.To(()=> isoObject.Position, x=> isoObject.Position = x, pos, 0.2f).SetEase(Ease.OutBounce).WaitForCompletion();
 		isAlive = true;
 	}
 

@@ -151,7 +151,7 @@ public class TGPlayer : MonoBehaviour
 		// Depth is captured before the drop so the grave's child sprite can later use the figure's
 		// on-screen order.
 		int playerOrder=this.isoObject.Depth;
-		yield return DOTween.To(()=> this.isoObject.Position, x=> this.isoObject.Position = x, v, time).SetEase(Ease.Linear);
+		yield return DOTween.To(()=> this.isoObject.Position, x=> this.isoObject.Position = x, v, time).SetEase(Ease.Linear).WaitForCompletion();
 
 		Vector3 dropPos=v;
 		dropPos.z-=5;
@@ -277,11 +277,11 @@ public class TGPlayer : MonoBehaviour
 		pos.z=0;
 		
 		targetPos=lastPos;
-		yield return DOTween.To (()=> this.isoObject.Position, x=> this.isoObject.Position = x, lastPos, 0.6f).SetEase(Ease.OutBounce);
+		yield return DOTween.To (()=> this.isoObject.Position, x=> this.isoObject.Position = x, lastPos, 0.6f).SetEase(Ease.OutBounce).WaitForCompletion();
 		
 		ROHelper.PlayClipAtPoint(TGGameController.GetInstance().cam.jumpClip,Camera.main.transform.position,1f);
 
-		// Movement is re-enabled only after the landing tween has been yielded on.
+		// Movement is re-enabled only after the landing tween has completed.
 		canMove = true;
 
 	}

@@ -48,7 +48,12 @@ public class DeathAndReviveTests
         HopOffTheRoad();
         Assert.False(game.player.canMove);
         Assert.False(Play.HasTile(Play.At));
-        Play.Wait(2.5f);
+        Vector3 off = Play.At;
+        Play.Wait(0.3f);
+        Assert.Equal(off.x, game.player.isoObject.Position.x, 2);
+        Assert.Equal(off.y, game.player.isoObject.Position.y, 2);
+        Assert.True(game.player.isoObject.Position.z < 1);
+        Play.Wait(2.2f);
         Assert.Equal("moveOutGrave(Clone)", game.lastGrave.name);
         Assert.True(game.player.isoObject.Position.z < -3);
         Play.Wait(1.2f);
@@ -68,6 +73,8 @@ public class DeathAndReviveTests
         Play.Wait(1f);
         Assert.False(game.replayMenu.gameObject.activeSelf);
         Assert.Equal(1, Play.Count("countDown(Clone)"));
+        Play.AwaitControl();
+        Assert.Equal(1f, game.player.isoObject.Position.z, 2);
         Play.Wait(3f);
         Assert.Equal(0, Play.Count("countDown(Clone)"));
         Assert.True(game.player.canMove);

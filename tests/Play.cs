@@ -33,6 +33,16 @@ public static class Play
 
     public static void Wait(float seconds) { EngineHost.Run(seconds); }
 
+    /// <summary>Runs frames until the player can move again (at most 10 s).</summary>
+    public static void AwaitControl()
+    {
+        for (int i = 0; i < 600 && !Game.player.canMove; i++)
+        {
+            Wait(1f / 60);
+        }
+        Assert.True(Game.player.canMove, "the player should get control back");
+    }
+
     /// <summary>Taps a public handler as a scene button does; fails when nothing answers the tap.</summary>
     public static void Tap(string target, int? argument = null)
     {

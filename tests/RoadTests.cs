@@ -99,6 +99,8 @@ public class RoadTests
         Assert.Equal(0f, game.player.body.color.a);
         Assert.True(game.replayMenu.gameObject.activeSelf);
         Play.Tap("TGGameController.RelifeMenuTappedVideoAndGo");
+        Play.AwaitControl();
+        Assert.Equal(0f, block.GetComponent<IsoObject>().Position.z, 2);
         Play.Wait(4.5f);
         Assert.Null(game.deadBlock);
         Assert.True(game.player.canMove);

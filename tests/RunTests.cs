@@ -78,6 +78,7 @@ public class RunTests
         Assert.Equal("BEST 1", game.gameUITopScoreText.text);
         Play.Wait(0.5f);
         Assert.True(monster == null);
+        Play.Wait(0.2f);
         Assert.Contains(game.monsters, m => m != null && m.isAlive);
         Assert.Empty(EngineHost.Errors);
     }
