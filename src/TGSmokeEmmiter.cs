@@ -70,12 +70,12 @@ public class TGSmokeEmmiter : MonoBehaviour {
         {
             timeToGenerateCloud = Random.Range(1, 3);
 
-            if (topNum < maxCloudNum)
+            if (bottomNum < maxCloudNum)
             {
                 CreateCloud(bs, true);
             }
 
-            if (bottomNum < maxCloudNum)
+            if (topNum < maxCloudNum)
             {
                 CreateCloud(bs, false);
             }
@@ -90,7 +90,7 @@ public class TGSmokeEmmiter : MonoBehaviour {
 
         Vector3 pos = Vector3.zero;
         bool collided = true;
-        for (int i = 0; i < 10 || collided; i++)
+        for (int i = 0; i < 10 && collided; i++)
         {
             pos.x = bs.min.x - 2.3f;
             if (insideBounds)

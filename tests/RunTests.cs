@@ -114,7 +114,7 @@ public class RunTests
     [Fact] // Job 6
     public void FeverComesWithAFullBarPausesForItsFirstHintAndEndsAfterFiveSeconds()
     {
-        TGGameController game = Play.Start();
+        TGGameController game = Play.Start(10);
         HopIntoFever();
         Assert.True(game.isOnFeverMode);
         Play.Wait(1f);
