@@ -117,7 +117,7 @@ public class RoadTests
     [Fact]
     public void TilesDropFurthestFirstAndFasterAsEnergyFalls()
     {
-        TGGameController game = Play.Start();
+        TGGameController game = Play.Start(2);
         for (int i = 0; i < 10; i++)
         {
             Play.Hop();

@@ -9,14 +9,14 @@ namespace ProD
 	{
 
 		/// <summary>
-		/// Shuffles in place by swapping each slot with a random slot anywhere in the list; empty
+		/// Shuffles in place by swapping each slot with a random slot at or after it; empty
 		/// and one-item lists come out unchanged.
 		/// </summary>
 		public static void Shuffle<T>(IList<T> list)
 		{
 			for (int i = 0; i < list.Count; i++)
 			{
-				int n = Random.Range(0, list.Count);
+				int n = Random.Range(i, list.Count);
 
 				T keep = list[i];
 				list[i] = list[n];
