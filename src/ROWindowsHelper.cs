@@ -121,7 +121,7 @@ public class ROWindowsHelper : MonoBehaviour
 	/// </summary>
 	public Transform ShowBlackLayer(Transform parent, int sortingOrder, bool animated = true, float alpha = 0.7f)
 	{	
-		Transform bl = Instantiate(blackLayerPrefab) as Transform;
+		Transform bl = Instantiate(blackLayerPrefab);
 		bl.SetParent(parent);
 		Canvas cv = bl.GetComponent<Canvas>();
 		cv.overrideSorting = true;
@@ -175,7 +175,7 @@ public class ROWindowsHelper : MonoBehaviour
 	/// </summary>
 	public void PopConfirmWindow(string title, string content, bool canCancel, System.Action<bool> callback, int layerOrder = 50)
 	{
-		Transform tr = Instantiate(confirmWindowPrefab) as Transform;
+		Transform tr = Instantiate(confirmWindowPrefab);
 		tr.gameObject.SetActive (true);
 		tr.SetParent(this.transform);
 		tr.localScale = new Vector3 (1, 1, 1);
@@ -187,7 +187,7 @@ public class ROWindowsHelper : MonoBehaviour
 	
 	public void PopConfirmWindowNoCoins(string title, string content, bool canCancel, System.Action<bool> callback)
 	{
-		Transform tr = Instantiate(confirmWindowPrefab_noCoins) as Transform;
+		Transform tr = Instantiate(confirmWindowPrefab_noCoins);
 		tr.gameObject.SetActive (true);
 		tr.SetParent(this.transform);
 		tr.localScale = new Vector3 (1, 1, 1);
@@ -199,7 +199,7 @@ public class ROWindowsHelper : MonoBehaviour
 	
 	public void PopConfirmWindowBuyDone(string title, string content, bool canCancel, System.Action<bool> callback)
 	{
-		Transform tr = Instantiate(confirmWindowPrefab_buyDone) as Transform;
+		Transform tr = Instantiate(confirmWindowPrefab_buyDone);
 		tr.gameObject.SetActive (true);
 		tr.SetParent(this.transform);
 		tr.localScale = new Vector3 (1, 1, 1);
@@ -211,7 +211,7 @@ public class ROWindowsHelper : MonoBehaviour
 	
 	public void PopConfirmWindowFever(string title, string content, bool canCancel, System.Action<bool> callback)
 	{
-		Transform tr = Instantiate(confirmWindowPrefab_Fever) as Transform;
+		Transform tr = Instantiate(confirmWindowPrefab_Fever);
 		tr.gameObject.SetActive (true);
 		tr.SetParent(this.transform);
 		tr.localScale = new Vector3 (1, 1, 1);
@@ -227,7 +227,7 @@ public class ROWindowsHelper : MonoBehaviour
 	/// </summary>
 	public Transform PopLoadingWindow(string title)
 	{
-		Transform tr = Instantiate(loadingWindowPrefab) as Transform;
+		Transform tr = Instantiate(loadingWindowPrefab);
 		Text t = tr.GetComponentInChildren<Text> ();
 		// An empty title keeps the prefab's default text.
 		if (t && title.Length > 0) {

@@ -1958,7 +1958,7 @@ public class TGGameController : MonoBehaviour
         }
         else
         {
-            ROWindowsHelper.getInstance().PopConfirmWindowNoCoins(string.Empty, Lean.LeanLocalization.GetTranslationText("COINS_NOT_ENOUGH"), true, (s) => { if (s) { GetInstance().windowsHelper.ShowMenuAndLayBlackLayerNoAnimation(GetInstance().coinsShop, 0x50); } });
+            ROWindowsHelper.getInstance().PopConfirmWindowNoCoins(string.Empty, Lean.LeanLocalization.GetTranslationText("COINS_NOT_ENOUGH"), true, (s) => { if (s) { GetInstance().windowsHelper.ShowMenuAndLayBlackLayerNoAnimation(GetInstance().coinsShop, 80); } });
         }
     }
 

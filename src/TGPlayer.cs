@@ -8,7 +8,7 @@ using DG.Tweening;
 public class TGPlayer : MonoBehaviour
 {
 	public IsoObject isoObject;
-	DG.Tweening.Tween moveTween;
+	Tween moveTween;
 	public Vector3 lastPos;
 	public Vector3 targetPos;
 	public Vector3 targetAvailabePos;
@@ -137,7 +137,7 @@ public class TGPlayer : MonoBehaviour
 			body.transform.localPosition= new Vector3(-0.18f,-0.15f,0);
 		}
 		
-		DG.Tweening.Sequence seq=DOTween.Sequence();
+		Sequence seq=DOTween.Sequence();
 		seq.Append(body.transform.DOLocalMoveY(jumpY,0.1f));
 		seq.Append(body.transform.DOLocalMoveY(-jumpY,0.05f));
 
@@ -188,7 +188,7 @@ public class TGPlayer : MonoBehaviour
 		// the figure vanished.
 		yield return DOTween.To (()=> this.isoObject.Position, x=> this.isoObject.Position = x, dropPos, 0.6f).SetEase(Ease.InSine).WaitForCompletion();
 
-		Transform outGrave=Instantiate(moveOutGravePrefab) as Transform;
+		Transform outGrave=Instantiate(moveOutGravePrefab);
 		outGrave.parent=this.transform.parent;
 		SpriteRenderer sr=outGrave.GetComponent<SpriteRenderer>();
 		sr.sortingLayerName = body.sortingLayerName;
@@ -222,7 +222,7 @@ public class TGPlayer : MonoBehaviour
 
 		TGGameController.GetInstance().lastGrave = outGrave;
 		yield return new WaitForSeconds(0.3f);
-		Transform dust=Instantiate(moveOutGraveDustPrefab) as Transform;
+		Transform dust=Instantiate(moveOutGraveDustPrefab);
 		Vector3 dustPos=outGrave.position;
 		dustPos.y+=0.5f;
 		dust.position=dustPos;
@@ -308,7 +308,7 @@ public class TGPlayer : MonoBehaviour
 		// scale.
 		UpdateBodyPos();
 
-		DG.Tweening.Sequence seq=DOTween.Sequence();
+		Sequence seq=DOTween.Sequence();
 		Vector3 ps=body.transform.localPosition;
 		Vector3 psUp=ps;
 		psUp.y+=jumpY;
@@ -322,7 +322,7 @@ public class TGPlayer : MonoBehaviour
 		float dis=Vector3.Distance(this.isoObject.Position,v);
 		float time=dis/speed;
 
-		Transform dust=Instantiate(stepDustPrefab) as Transform;
+		Transform dust=Instantiate(stepDustPrefab);
 		Vector3 dustPos=transform.position;
 		dustPos.y-=0.3f;
 		dust.position=dustPos;
@@ -336,7 +336,7 @@ public class TGPlayer : MonoBehaviour
 	}
 
 	public void UpdateBodyPos(){
-		Vector3 targetRelativePosition=PersistentSingleton<TGLogicManager>.Instance.charInfos[playerIndex].bodyOffset;
+		Vector3 targetRelativePosition=TGLogicManager.Instance.charInfos[playerIndex].bodyOffset;
 		if( body.transform.localScale.x<0){
 			// When facing is flipped, the x offset is forced positive so the sprite stays centred
 			// on the tile.
@@ -352,7 +352,7 @@ public class TGPlayer : MonoBehaviour
 		Vector3 pos=transform.position;
 		pos.x+=0.1f;
 		pos.y+=0.13f;
-		dropStencilInstance=Instantiate(TGGameController.GetInstance().heroDropStencilPrefab,pos,Quaternion.identity) as Transform;
+		dropStencilInstance=Instantiate(TGGameController.GetInstance().heroDropStencilPrefab,pos,Quaternion.identity);
 		body.material = TGGameController.GetInstance().heroDropMat;
 	}
 

@@ -160,7 +160,7 @@ public class TGShopLayer : MonoBehaviour {
                 ROHelper.PlayClipAtPoint(TGGameController.GetInstance().cam.buyDoneClip, transform.position, 0.3f);
 
 
-                Transform fire = Instantiate(fireworkPrefab) as Transform;
+                Transform fire = Instantiate(fireworkPrefab);
                 fire.parent = transform;
                 fire.localPosition = new Vector3(11f, 220f, 0);
 

@@ -84,7 +84,7 @@ public class TGSmokeEmmiter : MonoBehaviour {
 
     void CreateCloud(Bounds bs, bool insideBounds)
     {
-        Transform cloud = Instantiate(cloudPrefab) as Transform;
+        Transform cloud = Instantiate(cloudPrefab);
         cloud.GetComponent<SpriteRenderer>().sprite = cloudSprites[Random.Range(0, cloudSprites.Length)];
         cloud.parent = transform;
 
