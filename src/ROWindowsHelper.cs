@@ -61,7 +61,6 @@ public class ROWindowsHelper : MonoBehaviour
 		// SetUpdate(true) runs the tween on unscaled time, so it still plays while the game is
 		// paused with timeScale 0.
 		menu.GetComponent<CanvasGroup>().DOFade(1f, 0.2f).SetUpdate(isIndependentUpdate);
-		Vector3 scale = Vector3.one;
 		if (menu.GetComponent<ROLayoutAdjuster>()) {
 			ROHelper.ScaleByScreenRatio(menu);
 		} else {

@@ -154,7 +154,6 @@ public class ScrollRectSnap : MonoBehaviour
 	
 	public void MovePrevious()
 	{
-		int count = scroll.content.childCount;
 		if (tarIndex - 1 > -1) {
 			tarIndex--;
 			isMovingByButton = true;

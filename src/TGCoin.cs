@@ -12,7 +12,6 @@ public class TGCoin : MonoBehaviour {
 	void Update () {
         if (TGGameController.GetInstance().isGaming)
         {
-            Vector3 p = transform.position;
             float d = Mathf.Abs(followIso.Position.x - TGGameController.GetInstance().player.targetPos.x) + Mathf.Abs(followIso.Position.y - TGGameController.GetInstance().player.targetPos.y);
             if (d < 1)
             {

@@ -647,8 +647,6 @@ public class TGMapController : MonoBehaviour {
         Cell[,] result = new Cell[xExtend + 1, yExtend + 1];
 
 
-        int total = this.transform.childCount;
-
         for (int i = 0; i < xExtend + 1; i++) {
             for (int j = 0; j < yExtend + 1; j++) {
                 result[i, j] = new Cell(new Address(i, j));

@@ -99,7 +99,7 @@ public class TGMonster : MonoBehaviour {
 			float px2MonsterDis = Mathf.Abs((int)(isoObject.Position.x + 0.5f) - (int)TGGameController.GetInstance().player.targetPos.x) + Mathf.Abs((int)(isoObject.Position.y + 0.5f )- (int) TGGameController.GetInstance().player.targetPos.y);
 			// Sum of two whole-number differences, so below 1 means the same tile.
 			if(px2MonsterDis < 1f){//monster get px's
-				Transform vfx = Instantiate(deadEffect,transform.position,Quaternion.identity);
+				Instantiate(deadEffect,transform.position,Quaternion.identity);
 				TGGameController.GetInstance().GetScoreMeatAtPos(transform.position,1);
 				// Cleared first so later frames skip movement and hit checks while the fling tween
 				// runs.

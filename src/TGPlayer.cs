@@ -168,11 +168,6 @@ public class TGPlayer : MonoBehaviour
 		this.body.sortingLayerName = "FrontBlocks";
 
 		isDropingToDown = true;
-		Vector3 wavepos=targetPos;
-		wavepos.z=0;
-		wavepos=this.isoObject.isoProjection(wavepos);
-		wavepos.x+=0.027991f;
-		wavepos.y-=0.3f;
 
 
 		Sequence seq1=DOTween.Sequence();
@@ -273,8 +268,6 @@ public class TGPlayer : MonoBehaviour
 		overPos.z += 20;
 		this.isoObject.Position = overPos;
 		
-		Vector3 pos=lastPos;
-		pos.z=0;
 		
 		targetPos=lastPos;
 		yield return DOTween.To (()=> this.isoObject.Position, x=> this.isoObject.Position = x, lastPos, 0.6f).SetEase(Ease.OutBounce).WaitForCompletion();
