@@ -1176,22 +1176,22 @@ public class TGGameController : MonoBehaviour
 
     public void GetCoinAtPos(Vector3 pos)
     {
-        Transform meat = Instantiate(scoreCoinPrefab);
-        meat.localScale = Vector3.zero;
-        meat.parent = uiObjLayer;
+        Transform coin = Instantiate(scoreCoinPrefab);
+        coin.localScale = Vector3.zero;
+        coin.parent = uiObjLayer;
 
         Vector3 screenPos = cam.GetComponent<Camera>().WorldToViewportPoint(pos);
         screenPos = uiCam.ViewportToWorldPoint(screenPos);
-        meat.position = screenPos;
+        coin.position = screenPos;
         Sequence m = DOTween.Sequence();
-        m.Append(meat.DOScale(Vector3.one, 0.3f).SetEase(Ease.OutBack));
-        m.Append(meat.DOMove(gameUICoin.position, 0.3f));
+        m.Append(coin.DOScale(Vector3.one, 0.3f).SetEase(Ease.OutBack));
+        m.Append(coin.DOMove(gameUICoin.position, 0.3f));
 
         m.AppendCallback(() =>
         {
             AddCoin(1);
 
-            Destroy(meat.gameObject);
+            Destroy(coin.gameObject);
         });
 
     }
