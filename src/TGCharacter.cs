@@ -1,9 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
 
-/// <summary>
-/// The class name differs from the file name.
-/// </summary>
 public class TGCharacter : MonoBehaviour
 {
     public Transform dropStencilPrefab;

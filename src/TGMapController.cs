@@ -756,7 +756,7 @@ public class TGMapController : MonoBehaviour {
                             Neighbour.g = currentSelect.g + step;
                             Neighbour.parent = currentSelect;
                             // f is built from the current cell's g and h, not the neighbour's; the
-                            // heap ordering relies on Cell's comparison, which is not shown here.
+                            // heap pops the cell with the smallest f.
                             Neighbour.f = currentSelect.g + currentSelect.h;
                         }
 
