@@ -19,7 +19,7 @@ public class DeathAndReviveTests
         Play.Tap(Play.HasTile(Play.At + Play.X) ? "TGGameController.LeftButtonTapped" : "TGGameController.RightButtonTapped");
     }
 
-    [Fact] // Job 7
+    [Fact]
     public void EmptyBarKillsWithAGraveThenTheReviveMenuCountsDown()
     {
         TGGameController game = Play.Start();
@@ -41,7 +41,7 @@ public class DeathAndReviveTests
         Assert.Empty(EngineHost.Errors);
     }
 
-    [Fact] // Job 8
+    [Fact]
     public void HoppingOffTheRoadFallsToAGraveAndTheReviveMenu()
     {
         TGGameController game = Play.Start();
@@ -62,7 +62,7 @@ public class DeathAndReviveTests
         Assert.Empty(EngineHost.Errors);
     }
 
-    [Fact] // Job 10
+    [Fact]
     public void PayingCoinsOnTheReviveMenuCountsDownAndRevives()
     {
         TGGameController game = Play.Start();

@@ -6,7 +6,7 @@ using Xunit;
 
 public class MenusTests
 {
-    [Fact] // Job 13
+    [Fact]
     public void SettingsToggleSoundAndMusic()
     {
         TGGameController game = Play.Start();
@@ -30,7 +30,7 @@ public class MenusTests
         Assert.Empty(EngineHost.Errors);
     }
 
-    [Fact] // Job 14
+    [Fact]
     public void PauseStopsTheRunWhileItsMenuStillAnimates()
     {
         TGGameController game = Play.Start();
@@ -54,7 +54,7 @@ public class MenusTests
         Assert.Empty(EngineHost.Errors);
     }
 
-    [Fact] // Job 15
+    [Fact]
     public void AboutUsLinksShareAndRate()
     {
         TGGameController game = Play.Start();
@@ -100,7 +100,7 @@ public class MenusTests
         Assert.True(game.tutLayer.gameObject.activeSelf);
     }
 
-    [Fact] // Job 17
+    [Fact]
     public void RecordingRunsWithTheRunAndCanBeReplayedFromHome()
     {
         TGGameController game = Play.Start();
@@ -138,7 +138,7 @@ public class MenusTests
         Assert.Equal(new[] { "confirmWindow: |No recording to replay." }, Play.Windows());
     }
 
-    [Fact] // Job 18
+    [Fact]
     public void WindowsStackTheirDimmingLayersAndRemoveThemInOrder()
     {
         TGGameController game = Play.Start();
@@ -159,7 +159,7 @@ public class MenusTests
         Assert.Empty(EngineHost.Errors);
     }
 
-    [Fact] // Job 20
+    [Fact]
     public void ChineseSystemLanguageGivesTheChineseLogoRecordSpriteAndWeibo()
     {
         CultureInfo before = CultureInfo.CurrentUICulture;

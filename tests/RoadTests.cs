@@ -17,7 +17,7 @@ public class RoadTests
         Assert.All(ahead.Where(c => c != at), c => Assert.True(ahead.Contains(c - Play.X) || ahead.Contains(c - Play.Y), "no tile leads to " + c));
     }
 
-    [Fact] // Job 3
+    [Fact]
     public void RoadKeepsComingAheadWithCoinsAndSceneryAndIsCleanedUpBehind()
     {
         TGGameController game = Play.Start();
@@ -81,7 +81,7 @@ public class RoadTests
         Assert.Empty(EngineHost.Errors);
     }
 
-    [Fact] // Job 9
+    [Fact]
     public void TilesDropBehindThePlayerAndItsOwnTileDroppingIsRevivedFromTheDeadBlock()
     {
         TGGameController game = Play.Start();

@@ -5,7 +5,7 @@ using Xunit;
 
 public class RunTests
 {
-    [Fact] // Job 1
+    [Fact]
     public void SceneStartSetsUpHomeThemeRoadMonsterAndCamera()
     {
         TGGameController game = Play.Start(5);
@@ -38,7 +38,7 @@ public class RunTests
         Assert.Empty(EngineHost.Errors);
     }
 
-    [Fact] // Job 2
+    [Fact]
     public void FirstHopStartsTheRunAndHopsGoUpOrRight()
     {
         TGGameController game = Play.Start();
@@ -61,7 +61,7 @@ public class RunTests
         Assert.Empty(EngineHost.Errors);
     }
 
-    [Fact] // Job 4
+    [Fact]
     public void MonsterAheadIsEatenForAScoreWhenTheIconArrives()
     {
         TGGameController game = Play.Start();
@@ -83,7 +83,7 @@ public class RunTests
         Assert.Empty(EngineHost.Errors);
     }
 
-    [Fact] // Job 5
+    [Fact]
     public void LandingOnACoinTileAddsACoin()
     {
         TGGameController game = Play.Start();
@@ -111,7 +111,7 @@ public class RunTests
         }
     }
 
-    [Fact] // Job 6
+    [Fact]
     public void FeverComesWithAFullBarPausesForItsFirstHintAndEndsAfterFiveSeconds()
     {
         TGGameController game = Play.Start(10);

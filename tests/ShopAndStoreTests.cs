@@ -33,7 +33,7 @@ public class ShopAndStoreTests
         Assert.True(Play.Game.coinsShop.gameObject.activeSelf);
     }
 
-    [Fact] // Job 11
+    [Fact]
     public void ShopBuysALockedCharacterWithCoinsAndThePlayerWearsIt()
     {
         TGGameController game = Play.Start();
@@ -97,7 +97,7 @@ public class ShopAndStoreTests
         Assert.Empty(EngineHost.Errors);
     }
 
-    [Fact] // Job 12
+    [Fact]
     public void InAppPurchasesAnswerUnpaidAndShowNoPricesTheStoreDoesNotList()
     {
         TGGameController game = Play.Start();
@@ -138,7 +138,7 @@ public class ShopAndStoreTests
         Assert.Contains("confirmWindow: |Purchase failed.", Play.Windows());
     }
 
-    [Fact] // Job 16
+    [Fact]
     public void EveryFifthStartOffersFifteenCoinsForARewardVideo()
     {
         Play.Start();
@@ -175,7 +175,7 @@ public class ShopAndStoreTests
         Assert.False(game.getCoinsButton.gameObject.activeSelf);
     }
 
-    [Fact] // Job 19
+    [Fact]
     public void EveryThirdReplayShowsAnInterstitialButNeverOnceNoAdsIsBought()
     {
         Play.Start();
