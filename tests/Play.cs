@@ -33,13 +33,19 @@ public static class Play
 
     public static void Wait(float seconds) { EngineHost.Run(seconds); }
 
+    /// <summary>Runs game time in steps of step seconds until done holds, for at most count steps.</summary>
+    static void WaitUntil(Func<bool> done, float step, int count)
+    {
+        for (int i = 0; i < count && !done(); i++)
+        {
+            Wait(step);
+        }
+    }
+
     /// <summary>Runs frames until the player can move again (at most 10 s).</summary>
     public static void AwaitControl()
     {
-        for (int i = 0; i < 600 && !Game.player.canMove; i++)
-        {
-            Wait(1f / 60);
-        }
+        WaitUntil(() => Game.player.canMove, 1f / 60, 600);
         Assert.True(Game.player.canMove, "the player should get control back");
     }
 
@@ -132,10 +138,7 @@ public static class Play
     public static void DieOfHunger()
     {
         Run(8, 0.3f);
-        for (int i = 0; i < 80 && !Game.replayMenu.gameObject.activeSelf; i++)
-        {
-            Wait(0.1f);
-        }
+        WaitUntil(() => Game.replayMenu.gameObject.activeSelf, 0.1f, 80);
         Assert.True(Game.replayMenu.gameObject.activeSelf, "the revive menu should show");
     }
 
@@ -150,10 +153,7 @@ public static class Play
     public static TGGameController AwaitReload()
     {
         TGGameController old = Game;
-        for (int i = 0; i < 100 && (Game == old || Game.blackLayer.gameObject.activeSelf); i++)
-        {
-            Wait(0.1f);
-        }
+        WaitUntil(() => Game != old && !Game.blackLayer.gameObject.activeSelf, 0.1f, 100);
         Assert.True(Game != old, "the scene should reload");
         return Game;
     }
